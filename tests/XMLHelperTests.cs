@@ -66,6 +66,9 @@ namespace Monitor.Tests
 
             Assert.True(settings.DeleteXMLNode(Constants.xpathRootSettingsPingAlertEmailTo, "ops@example.org"));
             Assert.DoesNotContain("ops@example.org", settings.GetXpathData(Constants.xpathRootSettingsPingAlertEmailTo).Values.Cast<object>());
+            Assert.True(settings.AddXMLData(Constants.xpathRootSettingsPingAlertEmailTo, "Ops <ops@example.org>"));
+            Assert.True(settings.DeleteXMLNode(Constants.xpathRootSettingsPingAlertEmailTo, "Ops <ops@example.org>"));
+            Assert.Equal(before, settings.GetXpathData(Constants.xpathRootSettingsPingAlertEmailTo).Count);
 
             Assert.True(settings.SetXMLData(Constants.xpathRootSettingsPingAlertEmailToNode, ""));
             Assert.Empty(settings.GetXpathData(Constants.xpathRootSettingsPingAlertEmailTo));
@@ -74,7 +77,11 @@ namespace Monitor.Tests
         [Fact]
         public void MachinesAreFoundByIPChangedAndDeletedOneByOne()
         {
-            XMLHelper data = AddMachine(AddMachine(CopyOf(Constants.xmlDataFilePath), "alpha", "10.0.0.1"), "beta", "10.0.0.2");
+            XMLHelper data = CopyOf(Constants.xmlDataFilePath);
+            string shipped = File.ReadAllText(data.XMLFilePath);
+            Assert.False(data.DeleteXMLNode(Constants.xpathDataRootMachinesMachine, "ip", "10.0.0.9"));
+            Assert.Equal(shipped, File.ReadAllText(data.XMLFilePath));
+            AddMachine(AddMachine(data, "alpha", "10.0.0.1"), "beta", "10.0.0.2");
 
             Assert.Equal("beta", data.GetXpathData(Constants.xpathDataRootMachinesMachineNameMatchingIP("10.0.0.2"))[0]);
             Assert.Equal("10.0.0.2", data.GetXpathData(Constants.xpathDataRootMachinesMachineIPMatchingIP("10.0.0.2"))[0]);

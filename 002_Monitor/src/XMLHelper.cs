@@ -214,15 +214,12 @@ namespace Monitor
 			xmlFile.Close();
 
 			XmlNodeList nodes = doc.SelectNodes(xpath);
-			// SelectNodes returns an empty list rather than null when nothing matches, so no match
-			// still rewrites the file and returns true.
-			if (nodes == null) return false; //找不到节点
+			if (nodes.Count == 0) return false; //找不到节点
 
 			for (int i = 0; i < nodes.Count; i ++) 
 			{
-				// Matches compare the trimmed inner XML, including child markup, not just the
-				// text.
-				if (nodes[i].InnerXml.Trim() == xmlValue.Trim()) 
+				// Matches compare the trimmed text, as AddXMLData and SetXMLData store it.
+				if (nodes[i].InnerText.Trim() == xmlValue.Trim()) 
 				{
 					nodes[i].ParentNode.RemoveChild(nodes[i]);
 				}
@@ -251,7 +248,7 @@ namespace Monitor
 			xmlFile.Close();
 
 			XmlNodeList nodes = doc.SelectNodes(xpath);
-			if (nodes == null) return false; //找不到节点
+			if (nodes.Count == 0) return false; //找不到节点
 
 			for (int i = 0; i < nodes.Count; i ++) 
 			{
