@@ -18,7 +18,7 @@ namespace Monitor.Tests
             return new XMLHelper(path);
         }
 
-        private static XMLHelper AddMachine(XMLHelper data, string name, string ip)
+        private static void AddMachine(XMLHelper data, string name, string ip)
         {
             SortedList attributes = new SortedList();
             attributes.Add("name", name);
@@ -26,7 +26,6 @@ namespace Monitor.Tests
             attributes.Add("location", name + " room");
             attributes.Add("status", Constants.machineStatusLive);
             Assert.True(data.AddXMLNodeAndAttributes(Constants.xpathDataRootMachinesMachine, "", attributes));
-            return data;
         }
 
         [Fact]
@@ -81,7 +80,8 @@ namespace Monitor.Tests
             string shipped = File.ReadAllText(data.XMLFilePath);
             Assert.False(data.DeleteXMLNode(Constants.xpathDataRootMachinesMachine, "ip", "10.0.0.9"));
             Assert.Equal(shipped, File.ReadAllText(data.XMLFilePath));
-            AddMachine(AddMachine(data, "alpha", "10.0.0.1"), "beta", "10.0.0.2");
+            AddMachine(data, "alpha", "10.0.0.1");
+            AddMachine(data, "beta", "10.0.0.2");
 
             Assert.Equal("beta", data.GetXpathData(Constants.xpathDataRootMachinesMachineNameMatchingIP("10.0.0.2"))[0]);
             Assert.Equal("10.0.0.2", data.GetXpathData(Constants.xpathDataRootMachinesMachineIPMatchingIP("10.0.0.2"))[0]);
