@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using Xunit;
 
 namespace Monitor.Tests
@@ -112,11 +113,18 @@ namespace Monitor.Tests
         }
 
         [Fact]
-        public void AnEmptyFileNameThrowsAndSettingAMissingNodeReturnsFalse()
+        public void AnEmptyFileNameThrowsSettingAMissingNodeReturnsFalseAndAMalformedFileIsReleased()
         {
             Assert.Throws<MissingFieldException>(() => new XMLHelper("").GetXpathData(Constants.xpathRoot));
             XMLHelper data = CopyOf(Constants.xmlDataFilePath);
             Assert.False(data.SetXMLData(Constants.xpathDataRootMachinesMachineStatusMatchingIP("10.0.0.9"), Constants.machineStatusDead));
+
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "<app><machines>");
+            XMLHelper broken = new XMLHelper(path);
+            Assert.Throws<XmlException>(() => broken.GetXpathData(Constants.xpathRoot));
+            Assert.Throws<XmlException>(() => broken.SetXMLData(Constants.xpathRoot, ""));
+            new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }
     }
 }

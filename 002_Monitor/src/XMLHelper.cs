@@ -42,8 +42,14 @@ namespace Monitor
 			XmlTextReader reader = new XmlTextReader(xmlFilePath);
 			// With no resolver, external DTDs and entities are not fetched while loading.
 			reader.XmlResolver = null;
-			doc.Load(reader);
-			reader.Close();
+			try
+			{
+				doc.Load(reader);
+			}
+			finally
+			{
+				reader.Close();
+			}
 
 			XPathNavigator nav = doc.CreateNavigator();
 			XPathNodeIterator items = nav.Select(xpath);
@@ -73,8 +79,14 @@ namespace Monitor
 			// there is no root element.
 			FileStream xmlFile = new FileStream(xmlFilePath, FileMode.OpenOrCreate,
 				FileAccess.ReadWrite, FileShare.Read);
-			doc.Load(xmlFile);
-			xmlFile.Close();
+			try
+			{
+				doc.Load(xmlFile);
+			}
+			finally
+			{
+				xmlFile.Close();
+			}
     
 			// Only the first match is updated; setting InnerText replaces every child of that node
 			// with one text node.
@@ -105,8 +117,14 @@ namespace Monitor
 			doc.XmlResolver = null;
 			FileStream xmlFile = new FileStream(xmlFilePath, FileMode.OpenOrCreate,
 				FileAccess.ReadWrite, FileShare.Read);
-			doc.Load(xmlFile);
-			xmlFile.Close();
+			try
+			{
+				doc.Load(xmlFile);
+			}
+			finally
+			{
+				xmlFile.Close();
+			}
 			
 			//取得添加节点的数据
 			string addNodeName = xpath.Substring(xpath.LastIndexOf('/') + 1);
@@ -140,8 +158,14 @@ namespace Monitor
 			doc.XmlResolver = null;
 			FileStream xmlFile = new FileStream(xmlFilePath, FileMode.OpenOrCreate,
 				FileAccess.ReadWrite, FileShare.Read);
-			doc.Load(xmlFile);
-			xmlFile.Close();
+			try
+			{
+				doc.Load(xmlFile);
+			}
+			finally
+			{
+				xmlFile.Close();
+			}
 			
 			//取得添加节点的数据
 			string addNodeName = xpath.Substring(xpath.LastIndexOf('/') + 1);
@@ -181,8 +205,14 @@ namespace Monitor
 			doc.XmlResolver = null;
 			FileStream xmlFile = new FileStream(xmlFilePath, FileMode.OpenOrCreate,
 				FileAccess.ReadWrite, FileShare.Read);
-			doc.Load(xmlFile);
-			xmlFile.Close();
+			try
+			{
+				doc.Load(xmlFile);
+			}
+			finally
+			{
+				xmlFile.Close();
+			}
 
 			//创建和添加属性结点和属性值
 			XmlNode attributeNode = doc.CreateNode(XmlNodeType.Attribute, attribute, "");
@@ -210,8 +240,14 @@ namespace Monitor
 			doc.XmlResolver = null;
 			FileStream xmlFile = new FileStream(xmlFilePath, FileMode.OpenOrCreate,
 				FileAccess.ReadWrite, FileShare.Read);
-			doc.Load(xmlFile);
-			xmlFile.Close();
+			try
+			{
+				doc.Load(xmlFile);
+			}
+			finally
+			{
+				xmlFile.Close();
+			}
 
 			XmlNodeList nodes = doc.SelectNodes(xpath);
 			if (nodes.Count == 0) return false; //找不到节点
@@ -244,8 +280,14 @@ namespace Monitor
 			doc.XmlResolver = null;
 			FileStream xmlFile = new FileStream(xmlFilePath, FileMode.OpenOrCreate,
 				FileAccess.ReadWrite, FileShare.Read);
-			doc.Load(xmlFile);
-			xmlFile.Close();
+			try
+			{
+				doc.Load(xmlFile);
+			}
+			finally
+			{
+				xmlFile.Close();
+			}
 
 			XmlNodeList nodes = doc.SelectNodes(xpath);
 			if (nodes.Count == 0) return false; //找不到节点
